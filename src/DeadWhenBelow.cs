@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DeadWhenBelow : MonoBehaviour {
+	
+	public Transform deadZone;
+	
+	Transform[] list_playerTans;
+	bool isPlayerAssign;
+}
