@@ -146,10 +146,11 @@ public static class BattleScene {
 		pc.transform.position=at;
 	}
 
-	/// <summary>Plays a round to its result: the player dies at once and its dead item runs out.</summary>
-	public static void PlayToResult(){
+	/// <summary>Plays a round to its result: the player gathers the pickups, dies and its dead item runs out.</summary>
+	public static void PlayToResult(long pickups=0){
 		Build();
-		Run(4.1f);
+		Run(4.5f);
+		logic.GetComponent<InGameGoldAndScoreManager>().totalGold+=pickups;
 		IntoDeadZone(player);
 		Send("OnDeadItemTimeOut");
 		Run(2.1f);
