@@ -6,6 +6,7 @@ using UnityEngine;
 using GoogleMobileAds.Api;
 using UnityStandardAssets.CrossPlatformInput;
 
+/// <summary>The battle scene; Main plays it through every job.</summary>
 public static class BattleScene {
 	public static GameplayLogic logic;
 	public static PlayerControl player;
@@ -155,57 +156,54 @@ public static class BattleScene {
 		Send("OnDeadItemTimeOut");
 		Run(2.1f);
 	}
-}
 
-public static class Program {
 	static void Say(string text){ Console.WriteLine("== "+text); }
-	static string Hp(){ return string.Join(", ", BattleScene.Enemies().Select(e => e.name+" "+e.hp)); }
+	static string Hp(){ return string.Join(", ", Enemies().Select(e => e.name+" "+e.hp)); }
 
 	public static void Main(){
-		BattleScene.Build();
-		GameplayLogic logic=BattleScene.logic;
-		PlayerControl player=BattleScene.player;
+		Build();
 		float ready=-1, fight=-1, play=-1;
 		float start=Time.time;
-		BattleScene.Run(4.5f, () => {
+		Run(4.5f, () => {
 			if(ready<0 && logic.readyWord.activeSelf) ready=Time.time;
 			if(fight<0 && logic.fightWord.activeSelf) fight=Time.time;
 			if(play<0 && GameplayLogic.isGamePlaying) play=Time.time;
 			return false;
 		});
-		Say($"round: READY at {ready-start:F2} s, FIGHT at {fight-start:F2} s, play at {play-start:F2} s; state {BattleScene.State()}");
+		Say($"round: READY at {ready-start:F2} s, FIGHT at {fight-start:F2} s, play at {play-start:F2} s; state {State()}");
 		Say("spawned at the rest zone: "+Hp()+"; player hp "+player.hp);
 
-		BaseItem armor=BattleScene.armorItem.GetComponent<BaseItem>();
+		BaseItem armor=armorItem.GetComponent<BaseItem>();
 		armor.ActiveItem(player.gameObject);
-		BattleScene.magnetItem.GetComponent<BaseItem>().ActiveItem(player.gameObject);
+		magnetItem.GetComponent<BaseItem>().ActiveItem(player.gameObject);
 		AutoMagnet magnet=player.GetComponent<AutoMagnet>();
 		Say($"items: armor item active {armor.isActive}; magnet radius {magnet.radius}, force {magnet.magnetForce}");
-		string Coins(){ return string.Join(" ", BattleScene.coins.Select(c => c.name+c.position)); }
-		BattleScene.Run(0.5f);
+		string Coins(){ return string.Join(" ", coins.Select(c => c.name+c.position)); }
+		Run(0.5f);
 		Say("magnet after 0.5 s: "+Coins());
-		BattleScene.Run(0.6f);
+		Run(0.6f);
 		Say("magnet after 1.1 s: "+Coins());
 
-		JellyBox jelly=BattleScene.jellyBox;
-		BattleScene.Run(0.3f, () => { jelly.PressDown(0.4f); return false; });
-		Say($"jelly pressed: at {jelly.transform.position}, scale {jelly.transform.localScale}, material {jelly.GetComponentInChildren<Renderer>().sharedMaterial.name}");
-		BattleScene.Run(0.5f);
-		Say($"jelly released: at {jelly.transform.position}, scale {jelly.transform.localScale}, material {jelly.GetComponentInChildren<Renderer>().sharedMaterial.name}");
+		JellyBox jelly=jellyBox;
+		Run(0.3f, () => { jelly.PressDown(0.4f); return false; });
+		string Jelly(){ return $"at {jelly.transform.position}, scale {jelly.transform.localScale}, material {jelly.GetComponentInChildren<Renderer>().sharedMaterial.name}"; }
+		Say("jelly pressed: "+Jelly());
+		Run(0.5f);
+		Say("jelly released: "+Jelly());
 
 		CrossPlatformInputManager.SetAxis("Vertical", 1);
-		BattleScene.Run(0.25f);
+		Run(0.25f);
 		CrossPlatformInputManager.SetAxis("Vertical", 0);
-		Say("input: axes moved the player to "+player.transform.position+"; armor item at "+BattleScene.armorItem.transform.position);
-		BattleScene.Press("Jump");
-		BattleScene.Run(0.3f);
+		Say("input: axes moved the player to "+player.transform.position+"; armor item at "+armorItem.transform.position);
+		Press("Jump");
+		Run(0.3f);
 		Say("input: Jump rolled it to "+player.transform.position);
 		float top=0;
 		player.SendMessage("DoJump");
-		BattleScene.Run(0.7f, () => { top=Math.Max(top, player.transform.position.y); return false; });
+		Run(0.7f, () => { top=Math.Max(top, player.transform.position.y); return false; });
 		Say($"input: DoJump rose {top:F2} and landed at y {player.transform.position.y:F2}");
 		string trace="";
-		Animator ai=BattleScene.Enemies()[0].GetComponentInChildren<Animator>();
+		Animator ai=Enemies()[0].GetComponentInChildren<Animator>();
 		string[] states={ "Idle", "ChooseTarget", "Hunt", "Attack", "Wait", "Run", "UseSkill" };
 		Func<bool> watch=() => {
 			string s=states.FirstOrDefault(n => ai.GetCurrentAnimatorStateInfo(0).IsName("Base Layer."+n));
@@ -213,62 +211,62 @@ public static class Program {
 			return false;
 		};
 		CrossPlatformInputManager.SetAxis("Vertical", 1);
-		BattleScene.Run(10, () => watch() || BattleScene.Enemies().Min(e => Vector3.Distance(e.transform.position, player.transform.position))<1.5f);
+		Run(10, () => watch() || Enemies().Min(e => Vector3.Distance(e.transform.position, player.transform.position))<1.5f);
 		CrossPlatformInputManager.SetAxis("Vertical", 0);
 		Say("input: closed in at "+player.transform.position+"; enemies "+Hp());
 		Func<bool> up=() => !player.isSick;
-		BattleScene.Run(2, up);
-		BattleScene.Press("Fire1");
+		Run(2, up);
+		Press("Fire1");
 		Say("input: Fire1 light attack: "+Hp());
 		Input.SetButton("Fire1", true);
-		BattleScene.Run(0.6f);
+		Run(0.6f);
 		Input.SetButton("Fire1", false);
-		BattleScene.Run(0.04f);
+		Run(0.04f);
 		Say("input: Fire1 held 0.6 s, released a charged hit: "+Hp());
-		BattleScene.Run(2, up);
-		BattleScene.Press("Fire2");
-		Say("input: Fire2 heavy attack: "+Hp()+"; knocked down: "+string.Join(", ", BattleScene.Enemies().Select(e => e.isSick)));
-		BattleScene.Run(2, up);
-		BattleScene.Press("Fire3");
+		Run(2, up);
+		Press("Fire2");
+		Say("input: Fire2 heavy attack: "+Hp()+"; knocked down: "+string.Join(", ", Enemies().Select(e => e.isSick)));
+		Run(2, up);
+		Press("Fire3");
 		Say("input: Fire3 special: "+Hp());
-		BattleScene.Press("Fire3");
+		Press("Fire3");
 		Say("input: Fire3 again during the cooldown: "+Hp());
-		BattleScene.Run(8, watch);
+		Run(8, watch);
 		Say($"AI of {ai.transform.root.name}:{trace}; player hp {player.hp}");
 
-		BattleScene.IntoDeadZone(player);
-		Say($"dead zone: player hp {player.hp}, dead {player.isDie}; armor item active {armor.isActive}; state {BattleScene.State()}");
+		IntoDeadZone(player);
+		Say($"dead zone: player hp {player.hp}, dead {player.isDie}; armor item active {armor.isActive}; state {State()}");
 		player.DoReSpawn();
-		BattleScene.Send("OnContinue");
-		BattleScene.Run(0.1f);
-		Say($"continue: player hp {player.hp}; state {BattleScene.State()}");
-		BattleScene.Send("OnContinue");
-		Say("continue while playing: state "+BattleScene.State());
+		Send("OnContinue");
+		Run(0.1f);
+		Say($"continue: player hp {player.hp}; state {State()}");
+		Send("OnContinue");
+		Say("continue while playing: state "+State());
 
-		Say($"wave {logic.waveSpawn.totalWave}: "+string.Join(", ", BattleScene.Enemies().Select(e => e.name+" max hp "+e.stat.hp)));
-		foreach(PlayerControl e in BattleScene.Enemies()) BattleScene.IntoDeadZone(e);
-		Say($"wave {logic.waveSpawn.totalWave}: "+string.Join(", ", BattleScene.Enemies().Select(e => e.name+" hp "+e.hp+" dead "+e.isDie)));
+		Say($"wave {logic.waveSpawn.totalWave}: "+string.Join(", ", Enemies().Select(e => e.name+" max hp "+e.stat.hp)));
+		foreach(PlayerControl e in Enemies()) IntoDeadZone(e);
+		Say($"wave {logic.waveSpawn.totalWave}: "+string.Join(", ", Enemies().Select(e => e.name+" hp "+e.hp+" dead "+e.isDie)));
 
 		logic.GetComponent<InGameGoldAndScoreManager>().totalGold+=250;
-		BattleScene.IntoDeadZone(player);
-		BattleScene.Send("OnDeadItemTimeOut");
-		BattleScene.Run(0.1f);
+		IntoDeadZone(player);
+		Send("OnDeadItemTimeOut");
+		Run(0.1f);
 		DataManager data=MonoSingleton<DataManager>.instance;
-		Say($"game over: {logic.gameOverWord.name} shown {logic.gameOverWord.gameObject.activeSelf}; label {logic.labelEarnGold.text}; saved gold {data.goldAndDiamon.gold}; state {BattleScene.State()}");
-		BattleScene.Run(2);
-		Say("state "+BattleScene.State());
-		BattleScene.Send("OnDoubleGold");
+		Say($"game over: {logic.gameOverWord.name} shown {logic.gameOverWord.gameObject.activeSelf}; label {logic.labelEarnGold.text}; saved gold {data.goldAndDiamon.gold}; state {State()}");
+		Run(2);
+		Say("state "+State());
+		Send("OnDoubleGold");
 		Say($"double gold: saved gold {data.goldAndDiamon.gold}; panel shown {logic.panelAdAndShare.activeSelf}");
-		BattleScene.Send("OnHome");
-		BattleScene.Run(0.3f);
+		Send("OnHome");
+		Run(0.3f);
 		Say("loaded level "+Application.loadedLevelName);
 
 		for(int round=2; round<=4; round++){
-			BattleScene.PlayToResult();
+			PlayToResult();
 			InterstitialAd.noFill=round==4;
-			BattleScene.Send("OnHome");
+			Send("OnHome");
 			float waited=0;
-			BattleScene.Run(12, () => { waited+=0.02f; return Application.loadedLevelName!="1_Battle"; });
+			Run(12, () => { waited+=0.02f; return Application.loadedLevelName!="1_Battle"; });
 			Say($"round {round}: home with ads count {MonoSingleton<NativeSingleton>.instance.adsCounter}; loaded {Application.loadedLevelName} {waited:F2} s later");
 		}
 	}

@@ -1,7 +1,6 @@
 // Stand-in for AdMob (GoogleMobileAds), an ad service that is not rebuilt: an interstitial loads at
 // once (or, with noFill, fails to) and the viewer closes it once shown.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api {
@@ -13,21 +12,16 @@ namespace GoogleMobileAds.Api {
 
 	public class AdRequest {
 		public const string TestDeviceSimulator="SIMULATOR";
-		List<string> parts=new List<string>();
 
 		public class Builder {
-			AdRequest request=new AdRequest();
-			Builder Add(string part){ request.parts.Add(part); return this; }
-			public Builder AddTestDevice(string deviceId){ return Add("device "+deviceId); }
-			public Builder AddKeyword(string keyword){ return Add("keyword "+keyword); }
-			public Builder SetGender(Gender gender){ return Add("gender "+gender); }
-			public Builder SetBirthday(DateTime birthday){ return Add("birthday "+birthday.ToString("yyyy-MM-dd")); }
-			public Builder TagForChildDirectedTreatment(bool tag){ return Add("child-directed "+tag); }
-			public Builder AddExtra(string key, string value){ return Add(key+"="+value); }
-			public AdRequest Build(){ return request; }
+			public Builder AddTestDevice(string deviceId){ return this; }
+			public Builder AddKeyword(string keyword){ return this; }
+			public Builder SetGender(Gender gender){ return this; }
+			public Builder SetBirthday(DateTime birthday){ return this; }
+			public Builder TagForChildDirectedTreatment(bool tag){ return this; }
+			public Builder AddExtra(string key, string value){ return this; }
+			public AdRequest Build(){ return new AdRequest(); }
 		}
-
-		public override string ToString(){ return string.Join(", ", parts); }
 	}
 
 	public class BannerView { }
@@ -43,7 +37,7 @@ namespace GoogleMobileAds.Api {
 		public InterstitialAd(string adUnitId){ this.adUnitId=adUnitId; }
 
 		public void LoadAd(AdRequest request){
-			Debug.Log("AdMob: load "+adUnitId+" ("+request+")");
+			Debug.Log("AdMob: load "+adUnitId);
 			if(noFill){
 				if(OnAdFailedToLoad!=null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message="No fill" });
 				return;

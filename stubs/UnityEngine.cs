@@ -286,12 +286,10 @@ namespace UnityEngine {
 		public Vector3(float x, float y, float z){ this.x=x; this.y=y; this.z=z; }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b){ return new Vector3(a.x+b.x, a.y+b.y, a.z+b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b){ return new Vector3(a.x-b.x, a.y-b.y, a.z-b.z); }
-		public static Vector3 operator -(Vector3 a){ return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d){ return new Vector3(a.x*d, a.y*d, a.z*d); }
 		public static Vector3 operator *(float d, Vector3 a){ return a*d; }
 		public float magnitude { get { return (float)Math.Sqrt(x*x+y*y+z*z); } }
@@ -331,25 +329,27 @@ namespace UnityEngine {
 	/// <summary>An axis-aligned box of the given size centred on the object's position.</summary>
 	public class BoxCollider : Collider {
 		public Vector3 size=Vector3.one;
-		Vector3 Min { get { return transform.position-size*0.5f; } }
-		Vector3 Max { get { return transform.position+size*0.5f; } }
+		internal float[] Lo { get { Vector3 v=transform.position-size*0.5f; return new[] { v.x, v.y, v.z }; } }
+		internal float[] Hi { get { Vector3 v=transform.position+size*0.5f; return new[] { v.x, v.y, v.z }; } }
 		internal bool Overlaps(BoxCollider o){
-			return Min.x<=o.Max.x && o.Min.x<=Max.x && Min.y<=o.Max.y && o.Min.y<=Max.y && Min.z<=o.Max.z && o.Min.z<=Max.z;
+			for(int i=0; i<3; i++) if(Lo[i]>o.Hi[i] || o.Lo[i]>Hi[i]) return false;
+			return true;
 		}
-		internal float Clamp(float v, int axis){
-			float[] lo={ Min.x, Min.y, Min.z }, hi={ Max.x, Max.y, Max.z };
-			return Math.Clamp(v, lo[axis], hi[axis]);
-		}
-		internal float Enter(Vector3 o, Vector3 d){
+		/// <summary>How far along the ray it enters the box, or -1.</summary>
+		internal float Enter(Vector3 origin, Vector3 direction){
 			float near=0, far=float.MaxValue;
-			float[] os={ o.x, o.y, o.z }, ds={ d.x, d.y, d.z }, lo={ Min.x, Min.y, Min.z }, hi={ Max.x, Max.y, Max.z };
+			float[] o={ origin.x, origin.y, origin.z }, d={ direction.x, direction.y, direction.z }, lo=Lo, hi=Hi;
 			for(int i=0; i<3; i++){
-				if(Math.Abs(ds[i])<1e-8f){ if(os[i]<lo[i] || os[i]>hi[i]) return -1; continue; }
-				float a=(lo[i]-os[i])/ds[i], b=(hi[i]-os[i])/ds[i];
+				if(Math.Abs(d[i])<1e-8f){ if(o[i]<lo[i] || o[i]>hi[i]) return -1; continue; }
+				float a=(lo[i]-o[i])/d[i], b=(hi[i]-o[i])/d[i];
 				near=Math.Max(near, Math.Min(a, b));
 				far=Math.Min(far, Math.Max(a, b));
 			}
 			return near<=far ? near : -1;
+		}
+		internal float Distance(Vector3 point){
+			float[] p={ point.x, point.y, point.z }, lo=Lo, hi=Hi;
+			return (float)Math.Sqrt(Enumerable.Range(0, 3).Sum(i => Math.Pow(p[i]-Math.Clamp(p[i], lo[i], hi[i]), 2)));
 		}
 	}
 
@@ -361,7 +361,7 @@ namespace UnityEngine {
 		static IEnumerable<BoxCollider> OnLayers(int mask){ return Object.FindObjectsOfType<BoxCollider>().Where(b => (mask&(1<<b.gameObject.layer))!=0); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask){
-			return OnLayers(layerMask).Where(b => Vector3.Distance(position, new Vector3(b.Clamp(position.x, 0), b.Clamp(position.y, 1), b.Clamp(position.z, 2)))<=radius).ToArray();
+			return OnLayers(layerMask).Where(b => b.Distance(position)<=radius).ToArray();
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask){
