@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// While the round is played and every fighter of another team than the local player's is dead, it
@@ -11,7 +12,7 @@ public class PlayerWaveSpawn : MonoBehaviour {
 		if(!GameplayLogic.isGamePlaying)
 			return;
 		int myTeam=GameManager.localPlayer.GetComponent<PlayerControl>().team;
-		System.Collections.Generic.List<PlayerControl> enemies=new System.Collections.Generic.List<PlayerControl>();
+		List<PlayerControl> enemies=new List<PlayerControl>();
 		foreach(PlayerControl pc in FindObjectsOfType<PlayerControl>()){
 			if(pc.team!=myTeam){
 				if(!pc.isDie)
