@@ -86,7 +86,7 @@ namespace UnityEngine {
 		}
 
 		public bool activeSelf { get { return active; } }
-		internal bool activeInHierarchy { get { return active && !destroyed && Engine.scene.Contains(this) && (transform.parent==null || transform.parent.gameObject.activeInHierarchy); } }
+		internal bool activeInHierarchy { get { return active && Engine.scene.Contains(this) && (transform.parent==null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive(bool value){
 			active=value;
@@ -189,7 +189,6 @@ namespace UnityEngine {
 			contacts.Clear();
 		}
 
-		static T[] Live<T>() where T : Component { return Object.FindObjectsOfType<T>(); }
 		static bool IsLive(Component c){ return !c.destroyed && c.gameObject.activeInHierarchy; }
 
 		public static void Step(float deltaTime){
@@ -199,7 +198,7 @@ namespace UnityEngine {
 			Time.deltaTime=deltaTime;
 			Input.NextFrame();
 
-			BoxCollider[] boxes=Live<BoxCollider>();
+			BoxCollider[] boxes=Object.FindObjectsOfType<BoxCollider>();
 			HashSet<(Collider, Collider)> now=new HashSet<(Collider, Collider)>();
 			for(int i=0; i<boxes.Length; i++)
 				for(int j=i+1; j<boxes.Length; j++)
@@ -211,7 +210,7 @@ namespace UnityEngine {
 					}
 			contacts=now;
 
-			foreach(MonoBehaviour b in Live<MonoBehaviour>()){
+			foreach(MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>()){
 				if(!IsLive(b)) continue;
 				if(!b.started){
 					b.started=true;
@@ -226,7 +225,7 @@ namespace UnityEngine {
 				else if(r.frame<frame && Time.time>=r.at) Resume(r);
 			}
 
-			foreach(Animator a in Live<Animator>()){
+			foreach(Animator a in Object.FindObjectsOfType<Animator>()){
 				if(!IsLive(a)) continue;
 				a.Step();
 				a.gameObject.SendMessage("OnAnimatorMove");
