@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using GoogleMobileAds.Api;
 using UnityStandardAssets.CrossPlatformInput;
 
@@ -261,9 +262,10 @@ public static class BattleScene {
 		Run(0.3f);
 		Say("loaded level "+Application.loadedLevelName);
 
-		for(int round=2; round<=4; round++){
+		for(int round=2; round<=5; round++){
 			PlayToResult();
 			InterstitialAd.noFill=round==4;
+			Advertisement.initialized=round!=5;
 			Send("OnHome");
 			float waited=0;
 			Run(12, () => { waited+=0.02f; return Application.loadedLevelName!="1_Battle"; });

@@ -221,7 +221,8 @@ public class GameplayLogic : MonoBehaviour{
 			}
 			
 			// Waits for isCloseAd, set by an interstitial close, a video result, a double-gold
-			// result or the timeout. Switching to LOADING makes the scene load run once.
+			// result, the timeout or OnHome without the video service. Switching to LOADING makes the
+			// scene load run once.
 			if(isCloseAd && stateTime>=0.2f){
 				if(interstitial!=null){
 					interstitial.Destroy();
@@ -265,8 +266,9 @@ public class GameplayLogic : MonoBehaviour{
 				Advertisement.Show("video",so);
 			
 			}else{
-				// Marks the ad as shown so RESULT will not try to show an interstitial.
+				// No video to wait for: marks the ad as shown and closed, so RESULT goes on to the title.
 				isShowAd=true;
+				isCloseAd=true;
 				
 			}
 		}

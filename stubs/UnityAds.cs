@@ -1,5 +1,5 @@
-// Stand-in for Unity Ads, an ad service that is not rebuilt: ads are on for this game, and the viewer
-// watches each video to its end.
+// Stand-in for Unity Ads, an ad service that is not rebuilt: ads are on for this game (unless the host
+// sets initialized off), and the viewer watches each video to its end.
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -10,7 +10,9 @@ namespace UnityEngine.Advertisements {
 	}
 
 	public static class Advertisement {
-		public static bool isInitialized { get { return true; } }
+		/// <summary>Set by the host: the service has not started.</summary>
+		public static bool initialized=true;
+		public static bool isInitialized { get { return initialized; } }
 		public static void Show(string placementId, ShowOptions options){
 			Debug.Log("Unity Ads: video "+placementId+" watched");
 			options.resultCallback(ShowResult.Finished);

@@ -43,16 +43,19 @@ public class GameTests {
 		Assert.Equal("2_Title", Application.loadedLevelName);
 	}
 
-	// Counter 0: a video; 1: an interstitial shown in the result; 1 with no fill: the loader's timeout.
-	[Theory, InlineData(0, false, 0f), InlineData(1, false, 0f), InlineData(1, true, 10f)]
+	// Counter 0: a video, or none while the video service is off; 1: an interstitial shown in the result;
+	// 1 with no fill: the loader's timeout.
+	[Theory, InlineData(0, false, 0f), InlineData(0, true, 0f), InlineData(1, false, 0f), InlineData(1, true, 10f)]
 	public void HomeShowsAnAdThenLoadsTheTitle(int counter, bool noFill, float wait){
 		PlayToResult();
 		MonoSingleton<NativeSingleton>.instance.adsCounter=counter;
 		InterstitialAd.noFill=noFill;
+		Advertisement.initialized=!noFill;
 		Send("OnHome");
 		float waited=0;
 		Run(12, () => { waited+=0.02f; return Application.loadedLevelName=="2_Title"; });
 		InterstitialAd.noFill=false;
+		Advertisement.initialized=true;
 		Assert.InRange(waited, wait, wait+0.3f);
 	}
 
