@@ -265,7 +265,7 @@ public static class BattleScene {
 		for(int round=2; round<=5; round++){
 			PlayToResult();
 			InterstitialAd.noFill=round==4;
-			Advertisement.initialized=round!=5;
+			Advertisement.isInitialized=round!=5;
 			Send("OnHome");
 			float waited=0;
 			Run(12, () => { waited+=0.02f; return Application.loadedLevelName!="1_Battle"; });

@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads, an ad service that is not rebuilt: ads are on for this game (unless the host
-// sets initialized off), and the viewer watches each video to its end.
+// sets isInitialized off), and the viewer watches each video to its end.
 using System;
 
 namespace UnityEngine.Advertisements {
@@ -10,9 +10,8 @@ namespace UnityEngine.Advertisements {
 	}
 
 	public static class Advertisement {
-		/// <summary>Set by the host: the service has not started.</summary>
-		public static bool initialized=true;
-		public static bool isInitialized { get { return initialized; } }
+		/// <summary>The host sets it off: the service has not started.</summary>
+		public static bool isInitialized=true;
 		public static void Show(string placementId, ShowOptions options){
 			Debug.Log("Unity Ads: video "+placementId+" watched");
 			options.resultCallback(ShowResult.Finished);

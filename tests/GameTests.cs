@@ -50,12 +50,12 @@ public class GameTests {
 		PlayToResult();
 		MonoSingleton<NativeSingleton>.instance.adsCounter=counter;
 		InterstitialAd.noFill=noFill;
-		Advertisement.initialized=!noFill;
+		Advertisement.isInitialized=!noFill;
 		Send("OnHome");
 		float waited=0;
 		Run(12, () => { waited+=0.02f; return Application.loadedLevelName=="2_Title"; });
 		InterstitialAd.noFill=false;
-		Advertisement.initialized=true;
+		Advertisement.isInitialized=true;
 		Assert.InRange(waited, wait, wait+0.3f);
 	}
 
