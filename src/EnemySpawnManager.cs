@@ -12,7 +12,7 @@ public class EnemySpawnManager : MonoBehaviour {
 		
 		foreach(int i in r_player){
 			
-		GameObject newObj=(GameObject)PhotonNetwork.InstantiateSceneObject(list_allPlayer[i].name, RestZone.staticTransform.position, Quaternion.identity, 0, null);
+		GameObject newObj=PhotonNetwork.InstantiateSceneObject(list_allPlayer[i].name, RestZone.staticTransform.position, Quaternion.identity, 0, null);
 				
 			
 			newObj.GetComponent<PlayerControl>().DoReSpawn();

@@ -18,7 +18,7 @@ public class JellyBox : TweenObject {
 		// The rest position is captured here. Rest tweens return to it even if the box is moved
 		// later.
 		originPos=transform.position;
-		myRenderer=(Renderer)GetComponentInChildren<Renderer>();
+		myRenderer=GetComponentInChildren<Renderer>();
 		// The original material is kept so it can be restored when the box springs back.
 		myMaterial=myRenderer.sharedMaterial;
 	}
