@@ -245,8 +245,7 @@ public class GameplayLogic : MonoBehaviour{
 		MonoSingleton<NativeSingleton>.instance.adsCounter++;
 		
 		if(MonoSingleton<NativeSingleton>.instance.adsCounter%2==0){
-			string adUnitId = string.Empty;
-			adUnitId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
+			string adUnitId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
 
 			interstitial = new InterstitialAd(adUnitId);
 			interstitial.OnAdLoaded += HandleInterstitialLoaded;
