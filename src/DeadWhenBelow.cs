@@ -4,6 +4,6 @@ public class DeadWhenBelow : MonoBehaviour {
 	
 	public Transform deadZone;
 	
-	Transform[] list_playerTans;
+	Transform[] list_playerTransforms;
 	bool isPlayerAssign;
 }
