@@ -1,5 +1,5 @@
 // The start: does Unity's part and no more. It builds the battle scene as the scene file would hold it,
-// runs frames, presses buttons and sends the messages of the UI buttons, and prints what each job did.
+// runs frames, presses buttons and sends the messages of the UI buttons, and prints what the game did.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,7 +7,7 @@ using UnityEngine.Advertisements;
 using GoogleMobileAds.Api;
 using UnityStandardAssets.CrossPlatformInput;
 
-/// <summary>The battle scene; Main plays it through every job.</summary>
+/// <summary>The battle scene; Main plays a round through it.</summary>
 public static class BattleScene {
 	public static GameplayLogic logic;
 	public static PlayerControl player;
